@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Data.Entity;
 using DonorProtocol;
-using MySql.Data.Entity;
 using SecondOpinion;
 
 namespace DonorProtocol
@@ -60,6 +59,34 @@ namespace DonorProtocol
         {
             get { return TestThrombolyses.AsQueryable(); }
         } 
+
+        private int _AddedSinceSave;
+
+        public T Create<T>() where T : class, new()
+        {
+            return new T();
+        }
+
+        /// <summary>
+        /// Appends the entity to the Test array of its type, creating the array if needed.
+        /// </summary>
+        public void Add(object entity)
+        {
+            var field = GetType().GetFields().Single(f => f.FieldType == entity.GetType().MakeArrayType());
+            var items = (System.Array)field.GetValue(this) ?? System.Array.CreateInstance(entity.GetType(), 0);
+            var grown = System.Array.CreateInstance(entity.GetType(), items.Length + 1);
+            items.CopyTo(grown, 0);
+            grown.SetValue(entity, items.Length);
+            field.SetValue(this, grown);
+            _AddedSinceSave++;
+        }
+
+        public int SaveChanges()
+        {
+            var saved = _AddedSinceSave;
+            _AddedSinceSave = 0;
+            return saved;
+        }
     }
 
 }

@@ -82,7 +82,7 @@ namespace DonorProtocol
             });
         }
 
-        private void LoadUserSites(UnitOfWorkScope unitOfWork)
+        private void LoadUserSites(SecondOpinion.UnitOfWorkScope unitOfWork)
         {
             var sites = ((SOBasePage)Page).CurrentUserAvailableSites;
             lstSites.DataSource = sites;
@@ -401,7 +401,7 @@ namespace DonorProtocol
 
 
                     //logging
-                    LogSubmit(isNewPat);
+                    LogSubmit(isNewRef);
 
                 }
 
@@ -545,6 +545,8 @@ namespace DonorProtocol
 
                         rbOWYes.Checked = tmpReg.OnsetWitnessed;
                         rbOWNo.Checked = !tmpReg.OnsetWitnessed;
+
+                        lblOnsetWitnessed.Text = tmpReg.OnsetWitnessed ? "Yes" : "No";
 
                         rbWWSYes.Checked = tmpReg.WokeWithSymptoms;
                         rbWWSNo.Checked = !tmpReg.WokeWithSymptoms;

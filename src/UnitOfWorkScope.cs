@@ -2,7 +2,6 @@ using System;
 using System.Data.Entity;
 using System.Data.Objects;
 using DonorProtocol;
-using MySql.Data.Entity;
 using MySql.Data.MySqlClient;
 
 
