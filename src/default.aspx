@@ -1,4 +1,5 @@
-<%@ Page Language="C#" Inherits="DonorProtocol._default" %>
+<%@ Page Language="C#" Inherits="DonorProtocol._default" EnableEventValidation="false" %>
+<%-- Under Mono a radio group left unanswered fails event validation, which would hide the form's own messages. --%>
 <%@ Register TagPrefix="dp" TagName="Registration1" Src="Registration1.ascx" %>
 <!DOCTYPE html>
 <html>
