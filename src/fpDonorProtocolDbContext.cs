@@ -93,6 +93,8 @@ namespace DonorProtocol
         private IQueryable<T> Set<T>() where T : new()
         {
             var type = typeof(T);
+            var key = Key(type).Name;
+            var columns = Columns(type).ToList();
             var entities = new List<T>();
             using (var command = Command("SELECT * FROM `" + Table(type) + "`", new object[0]))
             using (var reader = command.ExecuteReader())
@@ -100,10 +102,10 @@ namespace DonorProtocol
                 while (reader.Read())
                 {
                     object entity;
-                    if (!_Tracked.TryGetValue(Tuple.Create(type, reader[Key(type).Name]), out entity))
+                    if (!_Tracked.TryGetValue(Tuple.Create(type, reader[key]), out entity))
                     {
                         entity = new T();
-                        foreach (var column in Columns(type))
+                        foreach (var column in columns)
                             column.SetValue(entity, reader[column.Name] is DBNull ? null : Convert.ChangeType(reader[column.Name], column.PropertyType));
                         Track(entity);
                     }
