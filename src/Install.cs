@@ -31,11 +31,11 @@ namespace DonorProtocol
 
                 // 1) register the DLL ---------------------------
 
-                PAssembly pAssembly = null;
-
                 // The existing-plugin check matches on namespace only, so an existing row is never
                 // updated with new DLL, class or relationship values.
-                if (!unitOfWorkScope.DbContext.PAssemblys.Any(p => p.Namespece == "DonorProtocol"))
+                PAssembly pAssembly = unitOfWorkScope.DbContext.PAssemblys.FirstOrDefault(p => p.Namespece == "DonorProtocol");
+
+                if (pAssembly == null)
                 {
                     pAssembly = new PAssembly();
                     pAssembly.DLL = @"DonorProtocol.dll";
@@ -77,8 +77,6 @@ namespace DonorProtocol
                     DonorProtocolTypeRoot.ViewPageName = @"Plugins/DonorProtocol/default.aspx";
                     DonorProtocolTypeRoot.LargeIcon = @"DonorProtocol-128.png";
                     DonorProtocolTypeRoot.ParentIDType = "Root";
-                    // When the assembly already existed, pAssembly is still null here, so the new
-                    // types are created with no assembly link.
                     DonorProtocolTypeRoot.PAssembly = pAssembly;
                     unitOfWorkScope.DbContext.Add(DonorProtocolTypeRoot);
                     // Each level is saved separately; if a later save fails, the earlier levels

@@ -182,10 +182,10 @@ namespace DonorProtocol
                 {
                     if (string.IsNullOrEmpty(txtDateOfBirth.Text))
                     {
-                        // A blank birth date is replaced with 01/01/1751 so it passes the check
-                        // and gets stored. load() shows any birth date in year 1751 as blank, so
-                        // the two places must keep the same year.
-                        txtDateOfBirth.Text = "01/01/1751";
+                        // A blank birth date is replaced with 1 January 1751 in the page's date
+                        // format so it passes the check and gets stored. load() shows any birth
+                        // date in year 1751 as blank, so the two places must keep the same year.
+                        txtDateOfBirth.Text = new DateTime(1751, 1, 1).ToString(((_default)this.Page).getDateFormat(), new CultureInfo("en-US"));
                     }
                     else
                     {

@@ -16,9 +16,33 @@ namespace DonorProtocolTests
         [Fact]
         public void InstallRunTwiceRegistersThePluginOnce()
         {
+            InOwnDomain(InstallTwice);
+        }
+
+        [Fact]
+        public void InstallOverAnExistingAssemblyLinksTheNewDocumentTypesToIt()
+        {
+            InOwnDomain(InstallOverAnExistingAssembly);
+        }
+
+        private static void InOwnDomain(CrossAppDomainDelegate run)
+        {
             var domain = AppDomain.CreateDomain("Install", null, AppDomain.CurrentDomain.SetupInformation);
-            try { domain.DoCallBack(InstallTwice); }
+            try { domain.DoCallBack(run); }
             finally { AppDomain.Unload(domain); }
+        }
+
+        private static void InstallOverAnExistingAssembly()
+        {
+            var scope = new SecondOpinion.UnitOfWorkScope();
+            scope.DbContext.Add(new PAssembly { Namespece = "DonorProtocol" });
+            scope.SaveChanges();
+
+            new Install().installPlugin();
+
+            var context = new SecondOpinion.UnitOfWorkScope().DbContext;
+            var plugin = Assert.Single(context.PAssemblys);
+            Assert.Equal(4, context.DocumentTypes.Count(t => t.PAssembly == plugin));
         }
 
         private static void InstallTwice()
