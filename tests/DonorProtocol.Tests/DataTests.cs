@@ -9,10 +9,6 @@ namespace DonorProtocolTests
 {
     public class InstallTests
     {
-        /// <summary>
-        /// Runs in its own AppDomain: under Mono, once a Page is made, ConfigurationManager reads
-        /// the web configuration instead of this test project's config.
-        /// </summary>
         [Fact]
         public void InstallRunTwiceRegistersThePluginOnce()
         {
@@ -25,6 +21,10 @@ namespace DonorProtocolTests
             InOwnDomain(InstallOverAnExistingAssembly);
         }
 
+        /// <summary>
+        /// Runs the install in its own AppDomain: under Mono, once a Page is made,
+        /// ConfigurationManager reads the web configuration instead of this test project's config.
+        /// </summary>
         private static void InOwnDomain(CrossAppDomainDelegate run)
         {
             var domain = AppDomain.CreateDomain("Install", null, AppDomain.CurrentDomain.SetupInformation);
