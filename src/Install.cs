@@ -129,10 +129,10 @@ namespace DonorProtocol
                 // stops the install at this step.
                 if (NeurologySpeciality == null)
                 {
-                    var Speciality_var = new Specialty();
-                    Speciality_var.CreatedDt = Speciality_var.UpdatedDt = System.DateTime.Now;
-                    Speciality_var.Name = "Neurology";
-                    unitOfWorkScope.DbContext.Add(Speciality_var);
+                    var NewNeurologySpeciality = new Specialty();
+                    NewNeurologySpeciality.CreatedDt = NewNeurologySpeciality.UpdatedDt = System.DateTime.Now;
+                    NewNeurologySpeciality.Name = "Neurology";
+                    unitOfWorkScope.DbContext.Add(NewNeurologySpeciality);
                     unitOfWorkScope.SaveChanges();
                 }   
                
