@@ -66,7 +66,7 @@ namespace DonorProtocol
             // Document.Patient.Site is read here, so this must run after Document has been set.
             Bus.AuditEntry(new AuditParams()
             {
-                Action = @action,
+                Action = action,
                 Source = "RESTApi",
                 CUID = CurrentUserID,
                 CUUsername = CurrentUser.UserName,
